@@ -1,0 +1,313 @@
+using System;
+using System.Collections.Generic;
+using System.DirectoryServices;
+using System.Security.Principal;
+using EPRT;
+
+internal sealed class AccessScanner
+{
+    public AccessScanner()
+    {
+    }
+
+    private int kol;
+    private List<AccessNode.AccessEntry> rootEntries;
+    private AccountNameResolver resolver = new AccountNameResolver();
+    private CancelToken cancel = new CancelToken();
+
+    /// <summary>
+    /// Combines the allow entries of one object with the inherited entries and removes denied rights
+    ///</summary>
+    /// <returns>the allow entries that keep some rights</returns>
+    private List<AccessNode.AccessEntry> CombineBaseRights(List<AccessNode.AccessEntry> inheritedEntries, List<AccessNode.AccessEntry> strings_all)
+    {
+        List<AccessNode.AccessEntry> CombinedFull = new List<AccessNode.AccessEntry>();
+        List<AccessNode.AccessEntry> AbsoluteRights = new List<AccessNode.AccessEntry>();
+
+        foreach (AccessNode.AccessEntry element in strings_all)
+        {
+            if (inheritedEntries != null)
+            {
+                foreach (AccessNode.AccessEntry zero in inheritedEntries)
+                    if (element.Sid().Equals(zero.Sid())) element.Combine(zero);
+            }
+            if (!element.IsEmpty())
+            {
+                if (element.IsAllow())
+                    AbsoluteRights.Add(element);
+                else CombinedFull.Add(element);
+            }
+        }
+
+        if (CombinedFull.Count != 0)
+        {
+            foreach (AccessNode.AccessEntry allowItem in AbsoluteRights)
+            {
+                foreach (AccessNode.AccessEntry denyItem in CombinedFull)
+                {
+                    allowItem.MergeFrom(denyItem);
+                }
+            }
+            AbsoluteRights.RemoveAll(IsEmptyEntry);
+        }
+        return AbsoluteRights;
+    }
+
+    /// <summary>
+    /// Logs the effective permissions of a node and walks its children
+    ///</summary>
+    /// <returns>true if the node or one of its children has inherited entries</returns>
+    private bool Open(AccessNode node, ILogSink resultCallBack, SecurityIdentifier[] sids, bool skipInherited, bool isRoot)
+    {
+        bool hasInherited = false;
+        bool childrenHaveInherited = false;
+        bool skipChildren = false;
+
+        try
+        {
+            kol++;
+            // Progress is reported every 1000 nodes to limit log traffic.
+            if (kol % 1000 == 0)
+            {
+                resultCallBack.OnUpdateProgress("Number " + kol.ToString() + " - " + node.Name());
+            }
+
+            List<AccessNode.AccessEntry> gmbox = node.CollectAccessEntries(sids, resolver, cancel);
+
+            if (isRoot)
+                rootEntries = gmbox;
+
+            cancel.ThrowIfCancelled();
+
+            if (gmbox != null)
+            {
+                List<AccessNode.AccessEntry> vec = CombineBaseRights(isRoot ? null : rootEntries, gmbox);
+
+                if (isRoot && vec.Count == 0)
+                    skipChildren = true;
+
+                foreach (AccessNode.AccessEntry element in vec)
+                {
+                    if (!hasInherited && element.IsInherited()) hasInherited = true;
+
+                    if (!skipInherited || !element.IsInherited())
+                    {
+                        resultCallBack.OnLogEPEntry(node, element);
+                        cancel.ThrowIfCancelled();
+                    }
+                }
+            }
+        }
+        catch (CancelToken.CancellationException)
+        {
+            // Rethrows only when the token is set; a cancellation exception with the token clear
+            // is swallowed here.
+            cancel.ThrowIfCancelled();
+        }
+        catch (Exception ex)
+        {
+            resultCallBack.OnLogError(node.Name() + ": " + ex.Message);
+        }
+
+        if (!skipChildren)
+        {
+            try
+            {
+                AccessNode[] nextConnectors = node.GetChildren(cancel);
+                if (nextConnectors != null)
+                {
+                    foreach (AccessNode zero in nextConnectors)
+                    {
+                        if (Open(zero, resultCallBack, sids, skipInherited, false))
+                            childrenHaveInherited = true;
+                        cancel.ThrowIfCancelled();
+                    }
+                }
+            }
+            catch (CancelToken.CancellationException)
+            {
+                cancel.ThrowIfCancelled();
+            }
+            catch (Exception ex)
+            {
+                resultCallBack.OnLogError(node.Name() + ": " + ex.Message);
+            }
+        }
+
+        return hasInherited || childrenHaveInherited;
+    }
+
+    /// <summary>
+    /// Reads the token groups of the account from a domain controller of the given domain
+    ///</summary>
+    private static void GetParticipants(string domainNameSpl_0, SecurityIdentifier accountSID, List<SecurityIdentifier> groups)
+    {
+        string dcName = NetAPIHelpers.GetDCNameForDomain(domainNameSpl_0, true);
+        string path = "LDAP://" + dcName;
+        string raw_flt = String.Format("(&(objectClass=group)(objectSid={0}))", accountSID);
+
+        DirectoryEntry rootDse = new DirectoryEntry();
+        rootDse.Path = path;
+        DirectorySearcher userSearcher = new DirectorySearcher();
+        userSearcher.SearchRoot = rootDse;
+        userSearcher.Filter = raw_flt;
+        SearchResult userRes = userSearcher.FindOne();
+
+        if (userRes != null)
+        {
+            using (DirectoryEntry user = userRes.GetDirectoryEntry())
+            {
+                user.RefreshCache(new string[] { "tokenGroups" });
+
+                PropertyValueCollection property = user.Properties["tokenGroups"];
+
+                if (property != null)
+                {
+                    foreach (Byte[] arrByte in property)
+                    {
+                        SecurityIdentifier groupSID = new SecurityIdentifier(arrByte, 0);
+                        groups.Add(groupSID);
+                    }
+                }
+            }
+        }
+    }
+
+    private string[] ResolveGroupNames(List<SecurityIdentifier> groups)
+    {
+        List<string> names = new List<string>();
+        foreach (SecurityIdentifier groupSID in groups)
+        {
+            names.Add(resolver.ResolveAccountName(groupSID));
+        }
+        return names.ToArray();
+    }
+
+    /// <summary>
+    /// AccountName to SID, followed by the SIDs of its groups and the well-known groups
+    /// </summary>
+    private SecurityIdentifier[] GetSecurityIds(String welcomeInput, ILogSink integrallog)
+    {
+        List<SecurityIdentifier> securityGroups = new List<SecurityIdentifier>();
+
+        char[] slashyStrings = new char[1];
+
+        slashyStrings[0] = '\\';
+
+        string[] docNamesplit = welcomeInput.Split(slashyStrings);
+        string margin_0 = docNamesplit.Length == 1 ? docNamesplit[0] : docNamesplit[1];
+        string welcomeInpuDomain = docNamesplit.Length == 2 ? docNamesplit[0] : string.Empty;
+
+        string dcName = null;
+        try
+        {
+            // A failed DC lookup is ignored; dcName stays null and group lookup is skipped, so
+            // only the account and well-known SIDs are used.
+            if (welcomeInpuDomain != string.Empty)
+            {
+                dcName = NetAPIHelpers.GetDCNameForDomain(welcomeInpuDomain, false);
+            }
+        }
+        catch (Exception) { }
+
+        string accountDomain;
+
+        SecurityIdentifier sid = NetAPIHelpers.GetSIDByName(dcName, margin_0, out accountDomain);
+
+        cancel.ThrowIfCancelled();
+
+        if (dcName != null)
+        {
+            GetParticipants(welcomeInpuDomain, sid, securityGroups);
+        }
+
+        cancel.ThrowIfCancelled();
+
+        string[] groupNames = ResolveGroupNames(securityGroups);
+        integrallog.OnLogGroupMembership(groupNames);
+
+        securityGroups.Add(new SecurityIdentifier(WellKnownSidType.AuthenticatedUserSid, null));
+        securityGroups.Add(new SecurityIdentifier(WellKnownSidType.NetworkSid, null));
+        securityGroups.Add(new SecurityIdentifier(WellKnownSidType.WorldSid, null));
+        securityGroups.Add(new SecurityIdentifier(WellKnownSidType.BatchSid, null));
+        securityGroups.Add(new SecurityIdentifier(WellKnownSidType.InteractiveSid, null));
+        securityGroups.Add(new SecurityIdentifier(WellKnownSidType.LocalSid, null));
+        securityGroups.Add(new SecurityIdentifier(WellKnownSidType.RemoteLogonIdSid, null));
+        securityGroups.Add(new SecurityIdentifier(WellKnownSidType.DialupSid, null));
+        securityGroups.Add(new SecurityIdentifier(WellKnownSidType.ServiceSid, null));
+        securityGroups.Add(new SecurityIdentifier(WellKnownSidType.TerminalServerSid, null));
+
+        securityGroups.Insert(0, sid);
+
+        return securityGroups.ToArray();
+    }
+
+    /// <summary>
+    /// Resets the cancel flag, counter and root entries so each scan starts fresh. An error in one
+    /// resource is logged and the next resource is still scanned; any other error ends the scan
+    /// with one log entry.
+    /// </summary>
+    public void Scan(string domainName_, bool combineInheritedDeny_, ResourceItem[] files_, ILogSink integrallog)
+    {
+        cancel.SetCancelled(false);
+        kol = 0;
+        rootEntries = null;
+
+        try
+        {
+            string progress = string.Format("Starting - taking information", domainName_);
+            integrallog.OnUpdateProgress(progress);
+
+            SecurityIdentifier[] securityGroups = GetSecurityIds(domainName_, integrallog);
+
+            cancel.ThrowIfCancelled();
+
+            foreach (ResourceItem file in files_)
+            {
+                integrallog.OnLogEPResource(file);
+
+                progress = string.Format(StringTable.ky(-1721526843), file.DomainName(), file.Label());
+                integrallog.OnUpdateProgress(progress);
+
+                cancel.ThrowIfCancelled();
+
+                try
+                {
+                    AccessNode security_descriptor = file.OpenRoot(cancel);
+
+                    cancel.ThrowIfCancelled();
+
+                    // The resource's RequiresPrivilege value is passed as isRoot.
+                    Open(security_descriptor, integrallog, securityGroups, combineInheritedDeny_, file.RequiresPrivilege());
+
+                    cancel.ThrowIfCancelled();
+                }
+                catch (CancelToken.CancellationException)
+                {
+                    cancel.ThrowIfCancelled();
+                }
+                catch (Exception ex)
+                {
+                    integrallog.OnLogError("for resource " + file.DomainName() + ": " + ex.Message);
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            integrallog.OnLogError(ex.Message);
+        }
+    }
+
+    /// <summary>
+    /// Only sets the flag; the scan stops at its next ThrowIfCancelled check.
+    /// </summary>
+    public void Cancel()
+    {
+        cancel.SetCancelled(true);
+    }
+
+    private static bool IsEmptyEntry(AccessNode.AccessEntry entry)
+    {
+        return entry.IsEmpty();
+    }
+}
