@@ -277,8 +277,8 @@ internal sealed class AccessScanner
 
                     cancel.ThrowIfCancelled();
 
-                    // The resource's RequiresPrivilege value is passed as isRoot.
-                    Open(security_descriptor, integrallog, securityGroups, combineInheritedDeny_, file.RequiresPrivilege());
+                    // The node OpenRoot returns is always the root of its resource.
+                    Open(security_descriptor, integrallog, securityGroups, combineInheritedDeny_, true);
 
                     cancel.ThrowIfCancelled();
                 }

@@ -18,5 +18,12 @@ public sealed partial class CancelToken
         // at those points.
         if (cancelled) throw new CancellationException();
     }
+
+    /// <summary>
+    /// Thrown by ThrowIfCancelled once the flag is set.
+    /// </summary>
+    public sealed class CancellationException : System.Exception
+    {
+    }
 }
 #pragma warning restore 649

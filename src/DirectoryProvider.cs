@@ -102,8 +102,7 @@ internal sealed partial class DirectoryProvider : ResourceItem
 
     /// <summary>
     /// Turns "domain/a/b" into "domain/" followed by the segments from last to first, each wrapped
-    /// in string table text, then the domain labels. Only the first two dot-separated labels of the
-    /// domain are used, so a three-label domain loses its third label.
+    /// in string table text, then every dot-separated label of the domain.
     /// </summary>
     private static string BuildDistinguishedPath(string path)
     {
@@ -133,14 +132,9 @@ internal sealed partial class DirectoryProvider : ResourceItem
         }
 
         string[] domainParts = parts[0].Split('.');
-        if (domainParts.Length >= 2)
-        {
-            result = result + StringTable.ky(-1721527675) + domainParts[0] + StringTable.ky(-1721527649) + domainParts[1];
-        }
-        else if (domainParts.Length == 1)
-        {
-            result = result + StringTable.ky(-1721527675) + domainParts[0];
-        }
+        result = result + StringTable.ky(-1721527675) + domainParts[0];
+        for (int i = 1; i < domainParts.Length; i++)
+            result = result + StringTable.ky(-1721527649) + domainParts[i];
         return result;
     }
 
@@ -413,6 +407,29 @@ internal sealed partial class DirectoryProvider : ResourceItem
                 }
             }
 
+            /// <summary>
+            /// Other must be a DirectoryAccessEntry of the same SID. When both allow or both deny,
+            /// its rights bits are added to this rule.
+            /// </summary>
+            public override void Combine(AccessEntry other)
+            {
+                Trace.Assert(other.GetType() == typeof(DirectoryAccessEntry));
+
+                ActiveDirectoryAccessRule zero = ((DirectoryAccessEntry)other).GetRule();
+
+                if (zero.AccessControlType == ace.AccessControlType)
+                {
+                    ActiveDirectoryRights bits = ace.ActiveDirectoryRights | zero.ActiveDirectoryRights;
+
+                    if (bits != ace.ActiveDirectoryRights)
+                    {
+                        ace = new ActiveDirectoryAccessRule(Sid(), bits,
+                            ace.AccessControlType, ace.ObjectType,
+                            ace.InheritanceType, ace.InheritedObjectType);
+                    }
+                }
+            }
+
             public override bool IsEmpty()
             {
                 return this.ace.ActiveDirectoryRights == 0;
@@ -560,11 +577,10 @@ internal sealed partial class DirectoryProvider : ResourceItem
                 return objectClassName;
             DirectorySearcher search = GetSearcher();
             search.Filter = "(schemaIDGUID=";
-            // The filter needs the GUID as escaped bytes in ToByteArray order; each byte is
-            // written with "x", so bytes below 16 come out as one hex digit.
+            // The filter needs the GUID as escaped bytes in ToByteArray order, two hex digits each.
             byte[] bytes = guid.ToByteArray();
             foreach (byte b in bytes)
-                search.Filter += "\\" + b.ToString("x");
+                search.Filter += "\\" + b.ToString("x2");
             search.Filter += ")";
             SearchResult result = search.FindOne();
             if (result == null)

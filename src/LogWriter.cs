@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 
 sealed class LogWriter : ILogSink
@@ -71,8 +72,13 @@ sealed class LogWriter : ILogSink
         writer = null;
     }
 
+    /// <summary>
+    /// Starts WriteLog on its own thread once the dialog is shown, so that the dialog is there to be
+    /// closed with the result.
+    /// </summary>
     public int ShowProgress()
     {
+        progressForm.Shown += delegate { new Thread(new ThreadStart(WriteLog)).Start(); };
         return (int)progressForm.ShowDialog();
     }
 
@@ -97,7 +103,7 @@ sealed class LogWriter : ILogSink
         else
             output.WriteLine(String.Format(ResourceStrings.GetText28(), folderPath));
 
-        string _line = String.Format(ResourceStrings.GetText26(), item.ResourceType(), item.ResourcePath());
+        string _line = String.Format(ResourceStrings.GetText26(), item.Label(), item.DomainName());
         output.WriteLine(_line);
 
         resourceStarted = true;

@@ -46,6 +46,12 @@ public sealed class MainForm : System.Windows.Forms.Form
     private System.Windows.Forms.Button btnOpen;
     private System.Windows.Forms.CheckBox btnAccumulate;
 
+    public MainForm()
+    {
+        InitializeComponent();
+        LoadSettings();
+    }
+
     #region Event Handlers
     private void btnGenerate_Click(object sender, EventArgs e)
     {
@@ -83,10 +89,8 @@ public sealed class MainForm : System.Windows.Forms.Form
             // The second argument is true when accumulation is unchecked, so an unchecked box
             // starts a fresh report.
             LogWriter report = new LogWriter(saveFileDialog.FileName, !this.btnAccumulate.Checked, txtReportTitle.Text, objects);
-            // Report is written on a separate thread while ShowProgress runs its own modal loop on
-            // the UI thread.
-            Thread reportThread = new Thread(new ThreadStart(report.WriteLog));
-            reportThread.Start();
+            // Report is written on a separate thread, started by ShowProgress once its modal dialog
+            // is shown.
             DialogResult rc = (DialogResult)report.ShowProgress();
             if (rc == DialogResult.Cancel)
             {
@@ -113,18 +117,18 @@ public sealed class MainForm : System.Windows.Forms.Form
             {
                 // An entry is a duplicate when both the path, compared case-insensitively, and the
                 // kind match, so the same path can be listed once per kind.
-                if (string.Compare(listView.Items[i].Text.ToLower(), selectObjectDlg.Target.GetPath().ToLower()) == 0 &&
-                    (ProviderKind)listView.Items[i].Tag == selectObjectDlg.Target.GetKind())
+                if (string.Compare(listView.Items[i].Text.ToLower(), selectObjectDlg.Target.DomainName().ToLower()) == 0 &&
+                    (ProviderKind)listView.Items[i].Tag == selectObjectDlg.Target.Kind())
                 {
                     MessageBox.Show(ResourceStrings.GetText30(), ResourceStrings.GetText2(), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return;
                 }
             }
             
-            ListViewItem item = new ListViewItem(selectObjectDlg.Target.GetPath());
-            selectObjectDlg.Target.GetTypeName();
-            item.Tag = selectObjectDlg.Target.GetKind();
-            item.SubItems.Add(selectObjectDlg.Target.GetTypeName());
+            ListViewItem item = new ListViewItem(selectObjectDlg.Target.DomainName());
+            selectObjectDlg.Target.Label();
+            item.Tag = selectObjectDlg.Target.Kind();
+            item.SubItems.Add(selectObjectDlg.Target.Label());
             listView.Items.Add(item);
             item.Selected = true;
         }
@@ -228,7 +232,7 @@ public sealed class MainForm : System.Windows.Forms.Form
                             }
                             ListViewItem item = new ListViewItem(path);
                             item.Tag = Convert.ToInt32(objectData[0]);
-                            item.SubItems.Add(obj.GetTypeName());
+                            item.SubItems.Add(obj.Label());
                             listView.Items.Add(item);
                             btnDelete.Enabled = true;
                         }
@@ -370,8 +374,7 @@ public sealed class MainForm : System.Windows.Forms.Form
                 DialogResult dialogResult = selectObjectDlg.ShowDialog();
                 if (dialogResult == DialogResult.OK)
                 {
-                    selectObjectDlg.Target.GetTypeName();
-                    selectedItem.Tag = selectObjectDlg.Target.GetKind();
+                    selectObjectDlg.Target.Label();
                     // Type column is present only on items added by this form, so the text is
                     // rewritten only when both subitems exist.
                     if (selectedItem.SubItems.Count > 1)
@@ -381,15 +384,16 @@ public sealed class MainForm : System.Windows.Forms.Form
                             // Duplicate check compares case-insensitively and skips the item being
                             // edited, so saving an entry unchanged is not refused.
                             if (listView.Items[i] != selectedItem &&
-                                string.Compare(listView.Items[i].Text.ToLower(), selectObjectDlg.Target.GetPath().ToLower()) == 0 &&
-                                (ProviderKind)listView.Items[i].Tag == selectObjectDlg.Target.GetKind())
+                                string.Compare(listView.Items[i].Text.ToLower(), selectObjectDlg.Target.DomainName().ToLower()) == 0 &&
+                                (ProviderKind)listView.Items[i].Tag == selectObjectDlg.Target.Kind())
                             {
                                 MessageBox.Show(ResourceStrings.GetText30(), ResourceStrings.GetText2(), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                 return;
                             }
                         }
-                        selectedItem.SubItems[0].Text = selectObjectDlg.Target.GetPath();
-                        selectedItem.SubItems[1].Text = selectObjectDlg.Target.GetTypeName();
+                        selectedItem.Tag = selectObjectDlg.Target.Kind();
+                        selectedItem.SubItems[0].Text = selectObjectDlg.Target.DomainName();
+                        selectedItem.SubItems[1].Text = selectObjectDlg.Target.Label();
                     }
                 }
             }
@@ -552,7 +556,7 @@ public sealed class MainForm : System.Windows.Forms.Form
         this.btnGenerate.TabIndex = 5;
         this.btnGenerate.Text = "Generate";
         this.btnGenerate.UseVisualStyleBackColor = true;
-        this.btnGenerate.Click += new System.EventHandler(this.Add_Clicked);
+        this.btnGenerate.Click += new System.EventHandler(this.btnGenerate_Click);
         // 
         // btnDelete
         // 
@@ -573,7 +577,7 @@ public sealed class MainForm : System.Windows.Forms.Form
         this.btnAdd.TabIndex = 8;
         this.btnAdd.Text = "Add...";
         this.btnAdd.UseVisualStyleBackColor = true;
-        this.btnAdd.Click += new System.EventHandler(this.btnGenerate_Click);
+        this.btnAdd.Click += new System.EventHandler(this.Add_Clicked);
         // 
         // pbLogo
         // 
