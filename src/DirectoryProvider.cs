@@ -398,11 +398,7 @@ internal sealed partial class DirectoryProvider : ResourceItem
                         // The rule is rebuilt only when bits actually changed; the rule object is
                         // never modified in place.
                         if (bits != ace.ActiveDirectoryRights)
-                        {
-                            ace = new ActiveDirectoryAccessRule(Sid(), bits,
-                                ace.AccessControlType, ace.ObjectType,
-                                ace.InheritanceType, ace.InheritedObjectType);
-                        }
+                            Rebuild(bits);
                     }
                 }
             }
@@ -422,11 +418,7 @@ internal sealed partial class DirectoryProvider : ResourceItem
                     ActiveDirectoryRights bits = ace.ActiveDirectoryRights | zero.ActiveDirectoryRights;
 
                     if (bits != ace.ActiveDirectoryRights)
-                    {
-                        ace = new ActiveDirectoryAccessRule(Sid(), bits,
-                            ace.AccessControlType, ace.ObjectType,
-                            ace.InheritanceType, ace.InheritedObjectType);
-                    }
+                        Rebuild(bits);
                 }
             }
 
@@ -438,6 +430,13 @@ internal sealed partial class DirectoryProvider : ResourceItem
             public ActiveDirectoryAccessRule GetRule()
             {
                 return ace;
+            }
+
+            private void Rebuild(ActiveDirectoryRights bits)
+            {
+                ace = new ActiveDirectoryAccessRule(Sid(), bits,
+                    ace.AccessControlType, ace.ObjectType,
+                    ace.InheritanceType, ace.InheritedObjectType);
             }
 
             private static void ResultUpend(ref string result, string plus)

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Diagnostics;
 using System.Text;
 using System.Windows.Forms;
-using System.Threading;
 using Microsoft.Win32;
 
 /// <summary>

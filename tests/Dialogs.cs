@@ -29,7 +29,7 @@ static class Dialogs
         timer.Interval = 50;
         timer.Tick += delegate
         {
-            foreach (Form form in new List<Form>(ToList(Application.OpenForms)))
+            foreach (Form form in ToList(Application.OpenForms))
             {
                 if (!form.Visible || !form.Modal || seen.Contains(form))
                     continue;
