@@ -47,8 +47,9 @@ sealed class LogWriter : ILogSink
         try
         {
             string header = ResourceStrings.GetText23() + String.Format(ResourceStrings.GetText24(), folderPath);
-            // Overwrites any existing file at logPath rather than appending to it.
-            writer = new StreamWriter(logPath, false, Encoding.UTF8);
+            // Appends to an existing file at logPath when accumulating (scopeOnly false), and
+            // overwrites it otherwise.
+            writer = new StreamWriter(logPath, !scopeOnly, Encoding.UTF8);
           
             Out.WriteLine(header);
             // Calls back into the ILogSink methods below while it runs, and they all write through

@@ -192,6 +192,27 @@ public class MainFormTests : IDisposable
     }
 
     [Fact]
+    public void GenerateWithAccumulateCheckedAddsToTheExistingReport()
+    {
+        string report = Path.Combine(temp, "report.html");
+        Store("Everyone", "1~" + temp);
+        Open();
+        foreach (bool accumulate in new[] { false, true })
+        {
+            Get<CheckBox>("btnAccumulate").Checked = accumulate;
+            Record.Exception(delegate { Dialogs.Click(Get<Button>("btnGenerate"), new List<string>(), Dialogs.File(report)); });
+        }
+
+        string start = ResourceStrings.GetText23() + string.Format(ResourceStrings.GetText24(), "Everyone");
+        string[] reports = File.ReadAllText(report).Split(new[] { start }, StringSplitOptions.None);
+        Assert.Equal("", reports[0]);
+        Assert.Equal(3, reports.Length);
+        Assert.Contains(ResourceStrings.GetText4(), reports[1]);
+        Assert.EndsWith(ResourceStrings.GetText19(), reports[1].TrimEnd());
+        Assert.Contains(ResourceStrings.GetText5(), reports[2]);
+    }
+
+    [Fact]
     public void GenerateCancelledFromTheProgressDialogSaysSoAndOpensNothing()
     {
         Store("Everyone", "1~" + temp);
