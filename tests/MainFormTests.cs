@@ -200,7 +200,7 @@ public class MainFormTests : IDisposable
         foreach (bool accumulate in new[] { false, true })
         {
             Get<CheckBox>("btnAccumulate").Checked = accumulate;
-            Record.Exception(delegate { Dialogs.Click(Get<Button>("btnGenerate"), new List<string>(), Dialogs.File(report)); });
+            Record.Exception(delegate { Click("btnGenerate", Dialogs.File(report)); });
         }
 
         string start = ResourceStrings.GetText23() + string.Format(ResourceStrings.GetText24(), "Everyone");
