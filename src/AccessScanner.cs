@@ -144,7 +144,7 @@ internal sealed class AccessScanner
     {
         string dcName = NetAPIHelpers.GetDCNameForDomain(domainNameSpl_0, true);
         string path = "LDAP://" + dcName;
-        string raw_flt = String.Format("(&(objectClass=group)(objectSid={0}))", accountSID);
+        string raw_flt = String.Format("(objectSid={0})", accountSID);
 
         DirectoryEntry rootDse = new DirectoryEntry();
         rootDse.Path = path;
@@ -152,6 +152,8 @@ internal sealed class AccessScanner
         userSearcher.SearchRoot = rootDse;
         userSearcher.Filter = raw_flt;
         SearchResult userRes = userSearcher.FindOne();
+        userSearcher.Dispose();
+        rootDse.Dispose();
 
         if (userRes != null)
         {

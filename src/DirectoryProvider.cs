@@ -58,6 +58,8 @@ internal sealed partial class DirectoryProvider : ResourceItem
         search.SearchScope = SearchScope.Base;
 
         SearchResult res = search.FindOne();
+        search.Dispose();
+        defaultNC.Dispose();
         if (res == null) return null;
 
         cancel.ThrowIfCancelled();
@@ -561,6 +563,7 @@ internal sealed partial class DirectoryProvider : ResourceItem
             {
                 DirectoryEntry defaultNC = new DirectoryEntry("LDAP://" + domainName + "/RootDSE");
                 rootNC = new DirectoryEntry("LDAP://" + defaultNC.Properties["defaultnamingcontext"].Value);
+                defaultNC.Dispose();
             }
             DirectorySearcher search = new DirectorySearcher();
             search.SearchRoot = rootNC;
@@ -582,12 +585,14 @@ internal sealed partial class DirectoryProvider : ResourceItem
                 search.Filter += "\\" + b.ToString("x2");
             search.Filter += ")";
             SearchResult result = search.FindOne();
+            search.Dispose();
             if (result == null)
                 objectClassName = string.Empty;
             else
             {
                 DirectoryEntry entry = result.GetDirectoryEntry();
                 objectClassName = entry.Properties["cn"].Value.ToString();
+                entry.Dispose();
             }
             // Add runs only after a cache miss, so the same key is never added twice.
             guidTable.Add(key, objectClassName);

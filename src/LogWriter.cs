@@ -50,22 +50,24 @@ sealed class LogWriter : ILogSink
             // Appends to an existing file at logPath when accumulating (scopeOnly false), and
             // overwrites it otherwise.
             writer = new StreamWriter(logPath, !scopeOnly, Encoding.UTF8);
-          
-            Out.WriteLine(header);
-            // Calls back into the ILogSink methods below while it runs, and they all write through
-            // the open writer.
-            scanner.Scan(folderPath, scopeOnly, resources, this);
+            using (writer)
+            {
+                Out.WriteLine(header);
+                // Calls back into the ILogSink methods below while it runs, and they all write
+                // through the open writer.
+                scanner.Scan(folderPath, scopeOnly, resources, this);
 
-            Out.WriteLine(ResourceStrings.GetText27());
-            Out.WriteLine(ResourceStrings.GetText19());
-            Out.Close();
+                Out.WriteLine(ResourceStrings.GetText27());
+                Out.WriteLine(ResourceStrings.GetText19());
+                Out.Close();
+            }
 
             progressForm.CloseWithSuccess();
         }
         catch (Exception ex)
         {
-            // Any failure, cancellation included, ends here; the writer is not closed on this
-            // path.
+            // Any failure, cancellation included, ends here; the using block has already closed
+            // the writer, so the file is not left open.
             MessageBox.Show(ResourceStrings.GetText31() + ex.Message, ResourceStrings.GetText2(), MessageBoxButtons.OK, MessageBoxIcon.Error);
             progressForm.CloseWithFailure();
         }

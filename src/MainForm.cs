@@ -198,8 +198,11 @@ public sealed class MainForm : System.Windows.Forms.Form
         string data = string.Empty;
         try
         {
-            txtReportTitle.Text = Registry.CurrentUser.OpenSubKey(RegistryFolder).GetValue(UserTitleValue).ToString();
-            data = Registry.CurrentUser.OpenSubKey(RegistryFolder).GetValue(SearchedObjectsValue).ToString();
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(RegistryFolder))
+            {
+                txtReportTitle.Text = key.GetValue(UserTitleValue).ToString();
+                data = key.GetValue(SearchedObjectsValue).ToString();
+            }
             if (data.Length != 0)
             {
                 // Stored list format is "kind~path" entries joined by '#'; EncodePath escapes
@@ -263,10 +266,10 @@ public sealed class MainForm : System.Windows.Forms.Form
     {
         try
         {
-            // Creates each level of the key path before writing, because OpenSubKey on a missing
-            // key returns null; the names must stay equal to RegistryFolder.
-            Registry.CurrentUser.OpenSubKey("Software", true).CreateSubKey("ZenroVia Technology").CreateSubKey("Ellavan Effective Permissions Reporting Tool");
-            Registry.CurrentUser.OpenSubKey(RegistryFolder, true).SetValue(UserTitleValue, txtReportTitle.Text);
+            // CreateSubKey creates any missing level of the key path, where OpenSubKey would
+            // return null, and opens the key for writing.
+            RegistryKey key = Registry.CurrentUser.CreateSubKey(RegistryFolder);
+            key.SetValue(UserTitleValue, txtReportTitle.Text);
             string data = string.Empty;
             for (int i = 0; i < listView.Items.Count; i++)
             {
@@ -276,7 +279,8 @@ public sealed class MainForm : System.Windows.Forms.Form
                     data += "#";
                 data += (int)listView.Items[i].Tag + "~" + EncodePath(listView.Items[i].Text);
             }
-            Registry.CurrentUser.OpenSubKey(RegistryFolder, true).SetValue(SearchedObjectsValue, data);
+            key.SetValue(SearchedObjectsValue, data);
+            key.Close();
         }
         catch
         {

@@ -239,6 +239,39 @@ public class MainFormTests : IDisposable
     }
 
     [Fact]
+    public void GenerateOntoAFullDiskSaysSoAndLeavesTheReportFree()
+    {
+        // Forty targets give more rows than the writer holds, so writing fails before the report
+        // ends, and the report's folder is deep enough that the row telling of that failure fails
+        // too. The report is made a link to /dev/full once the file dialog has closed.
+        string targets = "1~" + temp;
+        for (int i = 1; i < 40; i++)
+            targets += "#1~" + temp;
+        Store("Everyone", targets);
+        Open();
+        string folder = temp;
+        foreach (char name in "abcd")
+            folder = Directory.CreateDirectory(Path.Combine(folder, new string(name, 250))).FullName;
+        string report = Path.Combine(folder, "report.html");
+        Func<Form, bool> file = Dialogs.File(report);
+        Func<Form, bool> fileThenFull = delegate(Form dialog)
+        {
+            if (!file(dialog))
+                return false;
+            Process.Start("ln", "-s /dev/full " + report).WaitForExit();
+            return true;
+        };
+
+        List<string> messages = Click("btnGenerate", fileThenFull);
+        Assert.Equal(2, messages.Count);
+        Assert.StartsWith(ResourceStrings.GetText31(), messages[0]);
+        Assert.Equal(ResourceStrings.GetText1(), messages[1]);
+        using (new FileStream(report, FileMode.Open, FileAccess.Write, FileShare.None))
+        {
+        }
+    }
+
+    [Fact]
     public void LinksOpenTheirAddresses()
     {
         Store("Everyone", "");
