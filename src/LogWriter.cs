@@ -59,7 +59,6 @@ sealed class LogWriter : ILogSink
 
                 Out.WriteLine(ResourceStrings.GetText27());
                 Out.WriteLine(ResourceStrings.GetText19());
-                Out.Close();
             }
 
             progressForm.CloseWithSuccess();

@@ -77,6 +77,19 @@ public class MainFormTests : IDisposable
         return items;
     }
 
+    /// <summary> Takes the file dialog as Dialogs.File does, then runs a program on the chosen path </summary>
+    static Func<Form, bool> FileThen(string path, string program, string arguments)
+    {
+        Func<Form, bool> file = Dialogs.File(path);
+        return delegate(Form dialog)
+        {
+            if (!file(dialog))
+                return false;
+            Process.Start(program, arguments + path).WaitForExit();
+            return true;
+        };
+    }
+
     static readonly string DirectoryLabel = new DirectoryProvider("corp.example.com").Label();
 
     [Fact]
@@ -220,16 +233,7 @@ public class MainFormTests : IDisposable
         // The report is made a named pipe once the file dialog has closed: writing it then waits
         // until the pipe is read, so Cancel always comes first.
         string report = Path.Combine(temp, "report.html");
-        Func<Form, bool> file = Dialogs.File(report);
-        Func<Form, bool> fileThenPipe = delegate(Form dialog)
-        {
-            if (!file(dialog))
-                return false;
-            Process.Start("mkfifo", report).WaitForExit();
-            return true;
-        };
-
-        List<string> messages = Click("btnGenerate", fileThenPipe, Dialogs.Take<ProgressForm>(delegate(ProgressForm progress)
+        List<string> messages = Click("btnGenerate", FileThen(report, "mkfifo", ""), Dialogs.Take<ProgressForm>(delegate(ProgressForm progress)
         {
             Dialogs.Field<Button>(progress, "mBtnCancel").PerformClick();
         }));
@@ -253,16 +257,7 @@ public class MainFormTests : IDisposable
         foreach (char name in "abcd")
             folder = Directory.CreateDirectory(Path.Combine(folder, new string(name, 250))).FullName;
         string report = Path.Combine(folder, "report.html");
-        Func<Form, bool> file = Dialogs.File(report);
-        Func<Form, bool> fileThenFull = delegate(Form dialog)
-        {
-            if (!file(dialog))
-                return false;
-            Process.Start("ln", "-s /dev/full " + report).WaitForExit();
-            return true;
-        };
-
-        List<string> messages = Click("btnGenerate", fileThenFull);
+        List<string> messages = Click("btnGenerate", FileThen(report, "ln", "-s /dev/full "));
         Assert.Equal(2, messages.Count);
         Assert.StartsWith(ResourceStrings.GetText31(), messages[0]);
         Assert.Equal(ResourceStrings.GetText1(), messages[1]);
