@@ -46,7 +46,7 @@ sealed class LogWriter : ILogSink
     {
         try
         {
-            string header = ResourceStrings.GetText23() + String.Format(ResourceStrings.GetText24(), folderPath);
+            string header = ResourceStrings.GetTextLogEffectivePermsForMark() + String.Format(ResourceStrings.GetTextScopedFolder(), folderPath);
             // Appends to an existing file at logPath when accumulating (scopeOnly false), and
             // overwrites it otherwise.
             writer = new StreamWriter(logPath, !scopeOnly, Encoding.UTF8);
@@ -57,8 +57,8 @@ sealed class LogWriter : ILogSink
                 // through the open writer.
                 scanner.Scan(folderPath, scopeOnly, resources, this);
 
-                Out.WriteLine(ResourceStrings.GetText27());
-                Out.WriteLine(ResourceStrings.GetText19());
+                Out.WriteLine(ResourceStrings.GetTextLogEORMark());
+                Out.WriteLine(ResourceStrings.GetTextLogEndMark());
             }
 
             progressForm.CloseWithSuccess();
@@ -67,7 +67,7 @@ sealed class LogWriter : ILogSink
         {
             // Any failure, cancellation included, ends here; the using block has already closed
             // the writer, so the file is not left open.
-            MessageBox.Show(ResourceStrings.GetText31() + ex.Message, ResourceStrings.GetText2(), MessageBoxButtons.OK, MessageBoxIcon.Error);
+            MessageBox.Show(ResourceStrings.GetTextFailedProcess() + ex.Message, ResourceStrings.GetTextEffectivePermAnalyzer(), MessageBoxButtons.OK, MessageBoxIcon.Error);
             progressForm.CloseWithFailure();
         }
 
@@ -101,11 +101,11 @@ sealed class LogWriter : ILogSink
         if (firstResource)
             firstResource = false;
         else if (!resourceStarted)
-            output.WriteLine(ResourceStrings.GetText27());
+            output.WriteLine(ResourceStrings.GetTextLogEORMark());
         else
-            output.WriteLine(String.Format(ResourceStrings.GetText28(), folderPath));
+            output.WriteLine(String.Format(ResourceStrings.GetTextLogEPNextResourceMark(), folderPath));
 
-        string _line = String.Format(ResourceStrings.GetText26(), item.Label(), item.DomainName());
+        string _line = String.Format(ResourceStrings.GetStrLogEPFormatResourceMark(), item.Label(), item.DomainName());
         output.WriteLine(_line);
 
         resourceStarted = true;
@@ -118,14 +118,14 @@ sealed class LogWriter : ILogSink
         // The separator is written once, before the first row under each resource header.
         if (resourceStarted)
         {
-            output.WriteLine(ResourceStrings.GetText29());
+            output.WriteLine(ResourceStrings.GetTextEPEntryMarkSeparate());
             resourceStarted = false;
         }
 
         int row = alternate ? 2 : 1;
         string account = String.Empty;
         if (entry.IsMarked())
-            account = ResourceStrings.GetText17();
+            account = ResourceStrings.GetTextEPEntryMachineAccountNameOption();
         else
             account = entry.AccountName();
         // A null array means the entry is listed without group membership; an empty array would
@@ -145,7 +145,7 @@ sealed class LogWriter : ILogSink
         if (entry.IsInherited())
             rights += " (inherited)";
 
-        string _line = String.Format(ResourceStrings.GetText25(), row, node.Name(), row, rights, row, account);
+        string _line = String.Format(ResourceStrings.GetStrLogEPEntryFormatMark(), row, node.Name(), row, rights, row, account);
         output.WriteLine(_line);
 
         alternate = !alternate;
@@ -156,12 +156,12 @@ sealed class LogWriter : ILogSink
         StreamWriter output = Out;
         if (resourceStarted)
         {
-            output.WriteLine(ResourceStrings.GetText29());
+            output.WriteLine(ResourceStrings.GetTextEPEntryMarkSeparate());
             resourceStarted = false;
         }
 
         int row = alternate ? 2 : 1;
-        string _line = String.Format(ResourceStrings.GetText18(), row, err);
+        string _line = String.Format(ResourceStrings.GetStrLogErrorFormat(), row, err);
         output.WriteLine(_line);
 
         alternate = !alternate;
@@ -177,15 +177,15 @@ sealed class LogWriter : ILogSink
         // Sorts the caller's array in place, so the caller sees the new order too.
         Array.Sort(groups);
 
-        string _line = String.Format(ResourceStrings.GetText21(), folderPath);
+        string _line = String.Format(ResourceStrings.GetStrLogGroupMembershipFormatMark(), folderPath);
         int row = 1;
         foreach (string group in groups)
         {
-            _line += String.Format(ResourceStrings.GetText22(), row, group);
+            _line += String.Format(ResourceStrings.GetStrLogGroupMembershipEntryFormat(), row, group);
             // Alternates the row style 1, 2, 1, … independently of the alternate field.
             row = (row == 1) ? 2 : 1;
         }
-        _line += String.Format(ResourceStrings.GetText20(), folderPath, scopeOnly ? ResourceStrings.GetText4() : ResourceStrings.GetText5());
+        _line += String.Format(ResourceStrings.GetStrLogGroupMembershipFormatMarkEnd(), folderPath, scopeOnly ? ResourceStrings.GetTextLogTypeScopeMark() : ResourceStrings.GetTextLogTypeEffsMark());
 
         {
             StreamWriter output = Out;

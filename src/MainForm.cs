@@ -55,15 +55,15 @@ public sealed class MainForm : System.Windows.Forms.Form
     private void btnGenerate_Click(object sender, EventArgs e)
     {
         if (listView.Items.Count == 0)
-            MessageBox.Show(ResourceStrings.GetText12(), ResourceStrings.GetText2(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            MessageBox.Show(ResourceStrings.GetTextEmptyTargetList(), ResourceStrings.GetTextEffectivePermAnalyzer(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
         else
         {
             OpenFileDialog saveFileDialog = new OpenFileDialog();
-            saveFileDialog.Filter = ResourceStrings.GetText15();
-            saveFileDialog.FileName = ResourceStrings.GetText14();
+            saveFileDialog.Filter = ResourceStrings.GetTextReportFileFilter();
+            saveFileDialog.FileName = ResourceStrings.GetTextDefaultReportName();
             saveFileDialog.CheckFileExists = false;
             saveFileDialog.CheckPathExists = true;
-            saveFileDialog.Title = ResourceStrings.GetText16();
+            saveFileDialog.Title = ResourceStrings.GetTextReportFileDialogTitle();
 
             if (saveFileDialog.ShowDialog() != DialogResult.OK)
                 return;
@@ -96,11 +96,11 @@ public sealed class MainForm : System.Windows.Forms.Form
                 // On cancel, Finish is called before the message box and the output file is not
                 // opened.
                 report.Finish();
-                MessageBox.Show(ResourceStrings.GetText1(), ResourceStrings.GetText2(), MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show(ResourceStrings.GetTextReportCancelled(), ResourceStrings.GetTextEffectivePermAnalyzer(), MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
             }
-            String message = String.Format(ResourceStrings.GetText3(), txtReportTitle.Text);
-            MessageBox.Show(message, ResourceStrings.GetText2(), MessageBoxButtons.OK, MessageBoxIcon.Information);
+            String message = String.Format(ResourceStrings.GetTextReportFinished(), txtReportTitle.Text);
+            MessageBox.Show(message, ResourceStrings.GetTextEffectivePermAnalyzer(), MessageBoxButtons.OK, MessageBoxIcon.Information);
             // Opens the finished report with the handler registered for its file type.
             Process.Start(saveFileDialog.FileName);
         }
@@ -119,7 +119,7 @@ public sealed class MainForm : System.Windows.Forms.Form
                 if (string.Compare(listView.Items[i].Text.ToLower(), selectObjectDlg.Target.DomainName().ToLower()) == 0 &&
                     (ProviderKind)listView.Items[i].Tag == selectObjectDlg.Target.Kind())
                 {
-                    MessageBox.Show(ResourceStrings.GetText30(), ResourceStrings.GetText2(), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    MessageBox.Show(ResourceStrings.GetTextDuplicateTarget(), ResourceStrings.GetTextEffectivePermAnalyzer(), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return;
                 }
             }
@@ -141,7 +141,7 @@ public sealed class MainForm : System.Windows.Forms.Form
     {
         try
         {
-            Process.Start(ResourceStrings.GetText7());
+            Process.Start(ResourceStrings.GetTextScriptorLink());
         }
         catch
         { 
@@ -152,7 +152,7 @@ public sealed class MainForm : System.Windows.Forms.Form
     {
         try
         {
-            Process.Start(ResourceStrings.GetText8());
+            Process.Start(ResourceStrings.GetTextAutoaccessManagerLink());
         }
         catch
         { 
@@ -163,7 +163,7 @@ public sealed class MainForm : System.Windows.Forms.Form
     {
         try
         {
-            Process.Start(ResourceStrings.GetText11());
+            Process.Start(ResourceStrings.GetTextPowerShellManagementLibraryLink());
         }
         catch
         {
@@ -174,7 +174,7 @@ public sealed class MainForm : System.Windows.Forms.Form
     {
         try
         {
-            Process.Start(ResourceStrings.GetText10());
+            Process.Start(ResourceStrings.GetTextScriptorXLink());
         }
         catch
         {
@@ -185,7 +185,7 @@ public sealed class MainForm : System.Windows.Forms.Form
     {
         try
         {
-            Process.Start(ResourceStrings.GetText9());
+            Process.Start(ResourceStrings.GetTextFaqLink());
         }
         catch
         {
@@ -390,7 +390,7 @@ public sealed class MainForm : System.Windows.Forms.Form
                                 string.Compare(listView.Items[i].Text.ToLower(), selectObjectDlg.Target.DomainName().ToLower()) == 0 &&
                                 (ProviderKind)listView.Items[i].Tag == selectObjectDlg.Target.Kind())
                             {
-                                MessageBox.Show(ResourceStrings.GetText30(), ResourceStrings.GetText2(), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                                MessageBox.Show(ResourceStrings.GetTextDuplicateTarget(), ResourceStrings.GetTextEffectivePermAnalyzer(), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                 return;
                             }
                         }
@@ -403,7 +403,7 @@ public sealed class MainForm : System.Windows.Forms.Form
         }
         else
         {
-            MessageBox.Show(ResourceStrings.GetText32(), ResourceStrings.GetText2(), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            MessageBox.Show(ResourceStrings.GetTextNothingSelected(), ResourceStrings.GetTextEffectivePermAnalyzer(), MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
     }
 
@@ -584,8 +584,8 @@ public sealed class MainForm : System.Windows.Forms.Form
         // 
         // pbLogo
         // 
-        this.pbLogo.Image = ResourceStrings.GetBitmap3();
-        this.pbLogo.InitialImage = ResourceStrings.GetBitmap3();
+        this.pbLogo.Image = ResourceStrings.GetBitmapSortDescending16();
+        this.pbLogo.InitialImage = ResourceStrings.GetBitmapSortDescending16();
         this.pbLogo.Location = new System.Drawing.Point(12, 12);
         this.pbLogo.Name = "pbLogo";
         this.pbLogo.Size = new System.Drawing.Size(108, 84);
@@ -680,8 +680,8 @@ public sealed class MainForm : System.Windows.Forms.Form
         // pbAutoaccessManager
         // 
         this.pbAutoaccessManager.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-        this.pbAutoaccessManager.Image = ResourceStrings.GetBitmap5();
-        this.pbAutoaccessManager.InitialImage = ResourceStrings.GetBitmap5();
+        this.pbAutoaccessManager.Image = ResourceStrings.GetBitmapSortRemove();
+        this.pbAutoaccessManager.InitialImage = ResourceStrings.GetBitmapSortRemove();
         this.pbAutoaccessManager.Location = new System.Drawing.Point(404, 411);
         this.pbAutoaccessManager.Name = "pbAutoaccessManager";
         this.pbAutoaccessManager.Size = new System.Drawing.Size(103, 21);
@@ -691,8 +691,8 @@ public sealed class MainForm : System.Windows.Forms.Form
         // 
         // pbScriptor
         // 
-        this.pbScriptor.Image = ResourceStrings.GetBitmap1();
-        this.pbScriptor.InitialImage = ResourceStrings.GetBitmap1();
+        this.pbScriptor.Image = ResourceStrings.GetBitmapFolderBlue();
+        this.pbScriptor.InitialImage = ResourceStrings.GetBitmapFolderBlue();
         this.pbScriptor.Location = new System.Drawing.Point(12, 437);
         this.pbScriptor.Name = "pbScriptor";
         this.pbScriptor.Size = new System.Drawing.Size(16, 16);
@@ -703,8 +703,8 @@ public sealed class MainForm : System.Windows.Forms.Form
         // 
         // pbScriptorX
         // 
-        this.pbScriptorX.Image = ResourceStrings.GetBitmap6();
-        this.pbScriptorX.InitialImage = ResourceStrings.GetBitmap6();
+        this.pbScriptorX.Image = ResourceStrings.GetBitmapUser16();
+        this.pbScriptorX.InitialImage = ResourceStrings.GetBitmapUser16();
         this.pbScriptorX.Location = new System.Drawing.Point(67, 437);
         this.pbScriptorX.Name = "pbScriptorX";
         this.pbScriptorX.Size = new System.Drawing.Size(16, 16);
@@ -715,8 +715,8 @@ public sealed class MainForm : System.Windows.Forms.Form
         // 
         // pbPowerShellManagementLibrary
         // 
-        this.pbPowerShellManagementLibrary.Image = ResourceStrings.GetBitmap7();
-        this.pbPowerShellManagementLibrary.InitialImage = ResourceStrings.GetBitmap7();
+        this.pbPowerShellManagementLibrary.Image = ResourceStrings.GetBitmapPowerShellManagementLibrary();
+        this.pbPowerShellManagementLibrary.InitialImage = ResourceStrings.GetBitmapPowerShellManagementLibrary();
         this.pbPowerShellManagementLibrary.Location = new System.Drawing.Point(152, 437);
         this.pbPowerShellManagementLibrary.Name = "pbPowerShellManagementLibrary";
         this.pbPowerShellManagementLibrary.Size = new System.Drawing.Size(16, 16);
@@ -727,8 +727,8 @@ public sealed class MainForm : System.Windows.Forms.Form
         // 
         // pbAutoaccessManagerIcon
         // 
-        this.pbAutoaccessManagerIcon.Image = ResourceStrings.GetBitmap2();
-        this.pbAutoaccessManagerIcon.InitialImage = ResourceStrings.GetBitmap2();
+        this.pbAutoaccessManagerIcon.Image = ResourceStrings.GetBitmapSortAddEvent();
+        this.pbAutoaccessManagerIcon.InitialImage = ResourceStrings.GetBitmapSortAddEvent();
         this.pbAutoaccessManagerIcon.Location = new System.Drawing.Point(214, 437);
         this.pbAutoaccessManagerIcon.Name = "pbAutoaccessManagerIcon";
         this.pbAutoaccessManagerIcon.Size = new System.Drawing.Size(16, 16);

@@ -57,19 +57,19 @@ internal sealed class ResourceStrings {
         resourceCulture = value;
     }
     
-    internal static System.Drawing.Bitmap GetBitmap1() {
+    internal static System.Drawing.Bitmap GetBitmapFolderBlue() {
         // The cast below throws InvalidCastException if the stored object is not a Bitmap; a
         // missing key returns null, and null casts through unchanged.
         object obj = GetResourceManager().GetObject("folder_blue", resourceCulture);
         return ((System.Drawing.Bitmap)(obj));
     }
     
-    internal static System.Drawing.Bitmap GetBitmap2() {
+    internal static System.Drawing.Bitmap GetBitmapSortAddEvent() {
         object obj = GetResourceManager().GetObject("sortAddEvent", resourceCulture);
         return ((System.Drawing.Bitmap)(obj));
     }
     
-    internal static System.Drawing.Bitmap GetBitmap3() {
+    internal static System.Drawing.Bitmap GetBitmapSortDescending16() {
         object obj = GetResourceManager().GetObject("sort_descending16", resourceCulture);
         return ((System.Drawing.Bitmap)(obj));
     }
@@ -79,12 +79,12 @@ internal sealed class ResourceStrings {
         return ((System.Drawing.Bitmap)(obj));
     }
     
-    internal static System.Drawing.Bitmap GetBitmap5() {
+    internal static System.Drawing.Bitmap GetBitmapSortRemove() {
         object obj = GetResourceManager().GetObject("sortRemove", resourceCulture);
         return ((System.Drawing.Bitmap)(obj));
     }
     
-    internal static System.Drawing.Bitmap GetBitmap6() {
+    internal static System.Drawing.Bitmap GetBitmapUser16() {
         object obj = GetResourceManager().GetObject("user1_16x16", resourceCulture);
         return ((System.Drawing.Bitmap)(obj));
     }
@@ -93,23 +93,23 @@ internal sealed class ResourceStrings {
     /// Each string getter returns null when its key is absent from the resources, so callers that
     /// pass the result to String.Format can throw on it.
     /// </summary>
-    internal static string GetText1() {
+    internal static string GetTextReportCancelled() {
         return GetResourceManager().GetString("Text1", resourceCulture);
     }
     
-    internal static string GetText2() {
+    internal static string GetTextEffectivePermAnalyzer() {
         return GetResourceManager().GetString("TextEffectivePermAnalyzer", resourceCulture);
     }
     
-    internal static string GetText3() {
+    internal static string GetTextReportFinished() {
         return GetResourceManager().GetString("Text3", resourceCulture);
     }
     
-    internal static string GetText4() {
+    internal static string GetTextLogTypeScopeMark() {
         return GetResourceManager().GetString("TextLogTypeScopeMark", resourceCulture);
     }
     
-    internal static string GetText5() {
+    internal static string GetTextLogTypeEffsMark() {
         return GetResourceManager().GetString("TextLogTypeEffsMark", resourceCulture);
     }
     
@@ -117,27 +117,27 @@ internal sealed class ResourceStrings {
         return GetResourceManager().GetString("Text6", resourceCulture);
     }
     
-    internal static string GetText7() {
+    internal static string GetTextScriptorLink() {
         return GetResourceManager().GetString("Text7", resourceCulture);
     }
     
-    internal static string GetText8() {
+    internal static string GetTextAutoaccessManagerLink() {
         return GetResourceManager().GetString("Text8", resourceCulture);
     }
     
-    internal static string GetText9() {
+    internal static string GetTextFaqLink() {
         return GetResourceManager().GetString("Text9", resourceCulture);
     }
     
-    internal static string GetText10() {
+    internal static string GetTextScriptorXLink() {
         return GetResourceManager().GetString("Text10", resourceCulture);
     }
     
-    internal static string GetText11() {
+    internal static string GetTextPowerShellManagementLibraryLink() {
         return GetResourceManager().GetString("Text11", resourceCulture);
     }
     
-    internal static string GetText12() {
+    internal static string GetTextEmptyTargetList() {
         return GetResourceManager().GetString("Text12", resourceCulture);
     }
     
@@ -145,88 +145,88 @@ internal sealed class ResourceStrings {
         return GetResourceManager().GetString("Text13", resourceCulture);
     }
     
-    internal static string GetText14() {
+    internal static string GetTextDefaultReportName() {
         return GetResourceManager().GetString("Text14", resourceCulture);
     }
     
-    internal static string GetText15() {
+    internal static string GetTextReportFileFilter() {
         return GetResourceManager().GetString("Text15", resourceCulture);
     }
     
-    internal static string GetText16() {
+    internal static string GetTextReportFileDialogTitle() {
         return GetResourceManager().GetString("Text16", resourceCulture);
     }
     
-    internal static string GetText17() {
+    internal static string GetTextEPEntryMachineAccountNameOption() {
         // Shown in the report in place of the account name when an entry is marked.
         return GetResourceManager().GetString("TextEPEntryMachineAccountNameOption", resourceCulture);
     }
     
-    internal static string GetText18() {
+    internal static string GetStrLogErrorFormat() {
         // Format string taking the row style in slot 0 and the error text in slot 1.
         return GetResourceManager().GetString("StrLogErrorFormat", resourceCulture);
     }
     
-    internal static string GetText19() {
+    internal static string GetTextLogEndMark() {
         return GetResourceManager().GetString("TextLogEndMark", resourceCulture);
     }
     
-    internal static string GetText20() {
+    internal static string GetStrLogGroupMembershipFormatMarkEnd() {
         return GetResourceManager().GetString("StrLogGroupMembershipFormatMarkEnd", resourceCulture);
     }
     
-    internal static string GetText21() {
+    internal static string GetStrLogGroupMembershipFormatMark() {
         return GetResourceManager().GetString("StrLogGroupMembershipFormatMark", resourceCulture);
     }
     
-    internal static string GetText22() {
+    internal static string GetStrLogGroupMembershipEntryFormat() {
         // Format string taking the row style in slot 0 and the group name in slot 1; it is applied
         // once per group.
         return GetResourceManager().GetString("StrLogGroupMembershipEntryFormat", resourceCulture);
     }
     
-    internal static string GetText23() {
+    internal static string GetTextLogEffectivePermsForMark() {
         return GetResourceManager().GetString("TextLogEffectivePermsForMark", resourceCulture);
     }
     
-    internal static string GetText24() {
+    internal static string GetTextScopedFolder() {
         return GetResourceManager().GetString("TextScopedFolder", resourceCulture);
     }
     
-    internal static string GetText25() {
+    internal static string GetStrLogEPEntryFormatMark() {
         // Format string taking six arguments, the row style appearing in slots 0, 2 and 4.
         return GetResourceManager().GetString("StrLogEPEntryFormatMark", resourceCulture);
     }
     
-    internal static string GetText26() {
+    internal static string GetStrLogEPFormatResourceMark() {
         return GetResourceManager().GetString("StrLogEPFormatResourceMark", resourceCulture);
     }
     
-    internal static string GetText27() {
+    internal static string GetTextLogEORMark() {
         return GetResourceManager().GetString("TextLogEORMark", resourceCulture);
     }
     
-    internal static string GetText28() {
+    internal static string GetTextLogEPNextResourceMark() {
         return GetResourceManager().GetString("TextLogEPNextResourceMark", resourceCulture);
     }
     
-    internal static string GetText29() {
+    internal static string GetTextEPEntryMarkSeparate() {
         return GetResourceManager().GetString("TextEPEntryMarkSeparate", resourceCulture);
     }
     
-    internal static string GetText30() {
+    internal static string GetTextDuplicateTarget() {
         return GetResourceManager().GetString("Text30", resourceCulture);
     }
     
-    internal static string GetText31() {
+    internal static string GetTextFailedProcess() {
         return GetResourceManager().GetString("TextFailedProcess", resourceCulture);
     }
     
-    internal static string GetText32() {
+    internal static string GetTextNothingSelected() {
         return GetResourceManager().GetString("Text32", resourceCulture);
     }
     
-    internal static System.Drawing.Bitmap GetBitmap7() {
+    internal static System.Drawing.Bitmap GetBitmapPowerShellManagementLibrary() {
         object obj = GetResourceManager().GetObject("Bitmap7", resourceCulture);
         return ((System.Drawing.Bitmap)(obj));
     }

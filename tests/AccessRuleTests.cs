@@ -109,7 +109,7 @@ public class AccessRuleTests
     public void ScanReportsTheRightsLeftToTheAccountAndItsGroupsUnderEachTarget()
     {
         string report = Path.GetTempFileName();
-        string own = ResourceStrings.GetText17();
+        string own = ResourceStrings.GetTextEPEntryMachineAccountNameOption();
         string authenticatedUsers = new AccountNameResolver().ResolveAccountName(new SecurityIdentifier("S-1-5-11"));
         FileSystemRights rootRights = FileSystemRights.FullControl & ~FileSystemRights.Write;
         FileSystemRights read = FileSystemRights.ReadAndExecute | FileSystemRights.Synchronize;

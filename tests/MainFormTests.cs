@@ -132,7 +132,7 @@ public class MainFormTests : IDisposable
     {
         Store("Everyone", "1~/data/x");
         Open();
-        Assert.Equal(new[] { ResourceStrings.GetText30() }, Click("btnAdd", Pick(ProviderKind.rtFS, "/DATA/X")));
+        Assert.Equal(new[] { ResourceStrings.GetTextDuplicateTarget() }, Click("btnAdd", Pick(ProviderKind.rtFS, "/DATA/X")));
         Assert.Empty(Click("btnAdd", Pick(ProviderKind.rtAD, "/data/x")));
         Assert.Equal(new[] { "/data/x|1|Folder", "/data/x|2|" + DirectoryLabel }, Items());
     }
@@ -158,7 +158,7 @@ public class MainFormTests : IDisposable
         Store("Everyone", "1~/data/x#2~corp.example.com/Sales");
         Open();
         Get<ListView>("listView").Items[0].Selected = true;
-        Assert.Equal(new[] { ResourceStrings.GetText30() }, Click("btnOpen", Pick(ProviderKind.rtAD, "corp.example.com/sales")));
+        Assert.Equal(new[] { ResourceStrings.GetTextDuplicateTarget() }, Click("btnOpen", Pick(ProviderKind.rtAD, "corp.example.com/sales")));
         Assert.Equal(new[] { "/data/x|1|Folder", "corp.example.com/Sales|2|" + DirectoryLabel }, Items());
     }
 
@@ -178,7 +178,7 @@ public class MainFormTests : IDisposable
     {
         Store("Everyone", "");
         Open();
-        Assert.Equal(new[] { ResourceStrings.GetText12() }, Click("btnGenerate"));
+        Assert.Equal(new[] { ResourceStrings.GetTextEmptyTargetList() }, Click("btnGenerate"));
     }
 
     [Fact]
@@ -195,13 +195,13 @@ public class MainFormTests : IDisposable
 
         // Mono finds no program here to hand the report to, so opening it fails once it is written.
         Assert.True(opening == null || opening is Win32Exception, Convert.ToString(opening));
-        Assert.Equal(new[] { string.Format(ResourceStrings.GetText3(), "Everyone") }, messages);
+        Assert.Equal(new[] { string.Format(ResourceStrings.GetTextReportFinished(), "Everyone") }, messages);
         string html = File.ReadAllText(report);
-        Assert.Contains(string.Format(ResourceStrings.GetText24(), "Everyone"), html);
-        Assert.Contains(string.Format(ResourceStrings.GetText26(), "Folder", folder), html);
+        Assert.Contains(string.Format(ResourceStrings.GetTextScopedFolder(), "Everyone"), html);
+        Assert.Contains(string.Format(ResourceStrings.GetStrLogEPFormatResourceMark(), "Folder", folder), html);
         foreach (string row in rows)
             Assert.Matches(">" + Regex.Escape(row) + "[:<]", html);
-        Assert.EndsWith(ResourceStrings.GetText19(), html.TrimEnd());
+        Assert.EndsWith(ResourceStrings.GetTextLogEndMark(), html.TrimEnd());
     }
 
     [Fact]
@@ -216,13 +216,13 @@ public class MainFormTests : IDisposable
             Record.Exception(delegate { Click("btnGenerate", Dialogs.File(report)); });
         }
 
-        string start = ResourceStrings.GetText23() + string.Format(ResourceStrings.GetText24(), "Everyone");
+        string start = ResourceStrings.GetTextLogEffectivePermsForMark() + string.Format(ResourceStrings.GetTextScopedFolder(), "Everyone");
         string[] reports = File.ReadAllText(report).Split(new[] { start }, StringSplitOptions.None);
         Assert.Equal("", reports[0]);
         Assert.Equal(3, reports.Length);
-        Assert.Contains(ResourceStrings.GetText4(), reports[1]);
-        Assert.EndsWith(ResourceStrings.GetText19(), reports[1].TrimEnd());
-        Assert.Contains(ResourceStrings.GetText5(), reports[2]);
+        Assert.Contains(ResourceStrings.GetTextLogTypeScopeMark(), reports[1]);
+        Assert.EndsWith(ResourceStrings.GetTextLogEndMark(), reports[1].TrimEnd());
+        Assert.Contains(ResourceStrings.GetTextLogTypeEffsMark(), reports[2]);
     }
 
     [Fact]
@@ -237,9 +237,9 @@ public class MainFormTests : IDisposable
         {
             Dialogs.Field<Button>(progress, "mBtnCancel").PerformClick();
         }));
-        Assert.Equal(new[] { ResourceStrings.GetText1() }, messages);
+        Assert.Equal(new[] { ResourceStrings.GetTextReportCancelled() }, messages);
         using (StreamReader pipe = new StreamReader(new FileStream(report, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-            Assert.EndsWith(ResourceStrings.GetText19(), pipe.ReadToEnd().TrimEnd());
+            Assert.EndsWith(ResourceStrings.GetTextLogEndMark(), pipe.ReadToEnd().TrimEnd());
     }
 
     [Fact]
@@ -259,8 +259,8 @@ public class MainFormTests : IDisposable
         string report = Path.Combine(folder, "report.html");
         List<string> messages = Click("btnGenerate", FileThen(report, "ln", "-s /dev/full "));
         Assert.Equal(2, messages.Count);
-        Assert.StartsWith(ResourceStrings.GetText31(), messages[0]);
-        Assert.Equal(ResourceStrings.GetText1(), messages[1]);
+        Assert.StartsWith(ResourceStrings.GetTextFailedProcess(), messages[0]);
+        Assert.Equal(ResourceStrings.GetTextReportCancelled(), messages[1]);
         using (new FileStream(report, FileMode.Open, FileAccess.Write, FileShare.None))
         {
         }
@@ -272,11 +272,11 @@ public class MainFormTests : IDisposable
         Store("Everyone", "");
         Open();
         Dictionary<string, string> links = new Dictionary<string, string>();
-        links.Add("llbAboutScriptor", ResourceStrings.GetText7());
-        links.Add("llbAboutAutoaccessManager", ResourceStrings.GetText8());
-        links.Add("llbFaq", ResourceStrings.GetText9());
-        links.Add("llbAboutScriptorX", ResourceStrings.GetText10());
-        links.Add("llbAboutPowerShellManagementLibrary", ResourceStrings.GetText11());
+        links.Add("llbAboutScriptor", ResourceStrings.GetTextScriptorLink());
+        links.Add("llbAboutAutoaccessManager", ResourceStrings.GetTextAutoaccessManagerLink());
+        links.Add("llbFaq", ResourceStrings.GetTextFaqLink());
+        links.Add("llbAboutScriptorX", ResourceStrings.GetTextScriptorXLink());
+        links.Add("llbAboutPowerShellManagementLibrary", ResourceStrings.GetTextPowerShellManagementLibraryLink());
         // Under Mono, starting an address first looks for a program of that name in the working
         // folder: one is put there for each address, and it notes that it was started.
         string opened = Path.Combine(temp, "opened");
