@@ -10,7 +10,7 @@ internal sealed class AccessScanner
     {
     }
 
-    private int kol;
+    private int nodeCount;
     private List<AccessNode.AccessEntry> rootEntries;
     private AccountNameResolver resolver = new AccountNameResolver();
     private CancelToken cancel = new CancelToken();
@@ -19,38 +19,38 @@ internal sealed class AccessScanner
     /// Combines the allow entries of one object with the inherited entries and removes denied rights
     ///</summary>
     /// <returns>the allow entries that keep some rights</returns>
-    private List<AccessNode.AccessEntry> CombineBaseRights(List<AccessNode.AccessEntry> inheritedEntries, List<AccessNode.AccessEntry> strings_all)
+    private List<AccessNode.AccessEntry> CombineBaseRights(List<AccessNode.AccessEntry> inheritedEntries, List<AccessNode.AccessEntry> entries)
     {
-        List<AccessNode.AccessEntry> CombinedFull = new List<AccessNode.AccessEntry>();
-        List<AccessNode.AccessEntry> AbsoluteRights = new List<AccessNode.AccessEntry>();
+        List<AccessNode.AccessEntry> denyEntries = new List<AccessNode.AccessEntry>();
+        List<AccessNode.AccessEntry> allowEntries = new List<AccessNode.AccessEntry>();
 
-        foreach (AccessNode.AccessEntry element in strings_all)
+        foreach (AccessNode.AccessEntry element in entries)
         {
             if (inheritedEntries != null)
             {
-                foreach (AccessNode.AccessEntry zero in inheritedEntries)
-                    if (element.Sid().Equals(zero.Sid())) element.Combine(zero);
+                foreach (AccessNode.AccessEntry inheritedEntry in inheritedEntries)
+                    if (element.Sid().Equals(inheritedEntry.Sid())) element.Combine(inheritedEntry);
             }
             if (!element.IsEmpty())
             {
                 if (element.IsAllow())
-                    AbsoluteRights.Add(element);
-                else CombinedFull.Add(element);
+                    allowEntries.Add(element);
+                else denyEntries.Add(element);
             }
         }
 
-        if (CombinedFull.Count != 0)
+        if (denyEntries.Count != 0)
         {
-            foreach (AccessNode.AccessEntry allowItem in AbsoluteRights)
+            foreach (AccessNode.AccessEntry allowItem in allowEntries)
             {
-                foreach (AccessNode.AccessEntry denyItem in CombinedFull)
+                foreach (AccessNode.AccessEntry denyItem in denyEntries)
                 {
                     allowItem.MergeFrom(denyItem);
                 }
             }
-            AbsoluteRights.RemoveAll(IsEmptyEntry);
+            allowEntries.RemoveAll(IsEmptyEntry);
         }
-        return AbsoluteRights;
+        return allowEntries;
     }
 
     /// <summary>
@@ -65,28 +65,28 @@ internal sealed class AccessScanner
 
         try
         {
-            kol++;
+            nodeCount++;
             // Progress is reported every 1000 nodes to limit log traffic.
-            if (kol % 1000 == 0)
+            if (nodeCount % 1000 == 0)
             {
-                resultCallBack.OnUpdateProgress("Number " + kol.ToString() + " - " + node.Name());
+                resultCallBack.OnUpdateProgress("Number " + nodeCount.ToString() + " - " + node.Name());
             }
 
-            List<AccessNode.AccessEntry> gmbox = node.CollectAccessEntries(sids, resolver, cancel);
+            List<AccessNode.AccessEntry> entries = node.CollectAccessEntries(sids, resolver, cancel);
 
             if (isRoot)
-                rootEntries = gmbox;
+                rootEntries = entries;
 
             cancel.ThrowIfCancelled();
 
-            if (gmbox != null)
+            if (entries != null)
             {
-                List<AccessNode.AccessEntry> vec = CombineBaseRights(isRoot ? null : rootEntries, gmbox);
+                List<AccessNode.AccessEntry> allowedEntries = CombineBaseRights(isRoot ? null : rootEntries, entries);
 
-                if (isRoot && vec.Count == 0)
+                if (isRoot && allowedEntries.Count == 0)
                     skipChildren = true;
 
-                foreach (AccessNode.AccessEntry element in vec)
+                foreach (AccessNode.AccessEntry element in allowedEntries)
                 {
                     if (!hasInherited && element.IsInherited()) hasInherited = true;
 
@@ -113,12 +113,12 @@ internal sealed class AccessScanner
         {
             try
             {
-                AccessNode[] nextConnectors = node.GetChildren(cancel);
-                if (nextConnectors != null)
+                AccessNode[] children = node.GetChildren(cancel);
+                if (children != null)
                 {
-                    foreach (AccessNode zero in nextConnectors)
+                    foreach (AccessNode child in children)
                     {
-                        if (Open(zero, resultCallBack, sids, skipInherited, false))
+                        if (Open(child, resultCallBack, sids, skipInherited, false))
                             childrenHaveInherited = true;
                         cancel.ThrowIfCancelled();
                     }
@@ -146,14 +146,14 @@ internal sealed class AccessScanner
         string path = "LDAP://" + dcName;
         string raw_flt = String.Format("(objectSid={0})", accountSID);
 
-        DirectoryEntry rootDse = new DirectoryEntry();
-        rootDse.Path = path;
+        DirectoryEntry searchRoot = new DirectoryEntry();
+        searchRoot.Path = path;
         DirectorySearcher userSearcher = new DirectorySearcher();
-        userSearcher.SearchRoot = rootDse;
+        userSearcher.SearchRoot = searchRoot;
         userSearcher.Filter = raw_flt;
         SearchResult userRes = userSearcher.FindOne();
         userSearcher.Dispose();
-        rootDse.Dispose();
+        searchRoot.Dispose();
 
         if (userRes != null)
         {
@@ -188,45 +188,45 @@ internal sealed class AccessScanner
     /// <summary>
     /// AccountName to SID, followed by the SIDs of its groups and the well-known groups
     /// </summary>
-    private SecurityIdentifier[] GetSecurityIds(String welcomeInput, ILogSink integrallog)
+    private SecurityIdentifier[] GetSecurityIds(String accountName, ILogSink log)
     {
         List<SecurityIdentifier> securityGroups = new List<SecurityIdentifier>();
 
-        char[] slashyStrings = new char[1];
+        char[] separators = new char[1];
 
-        slashyStrings[0] = '\\';
+        separators[0] = '\\';
 
-        string[] docNamesplit = welcomeInput.Split(slashyStrings);
-        string margin_0 = docNamesplit.Length == 1 ? docNamesplit[0] : docNamesplit[1];
-        string welcomeInpuDomain = docNamesplit.Length == 2 ? docNamesplit[0] : string.Empty;
+        string[] nameParts = accountName.Split(separators);
+        string userName = nameParts.Length == 1 ? nameParts[0] : nameParts[1];
+        string accountDomainName = nameParts.Length == 2 ? nameParts[0] : string.Empty;
 
         string dcName = null;
         try
         {
             // A failed DC lookup is ignored; dcName stays null and group lookup is skipped, so
             // only the account and well-known SIDs are used.
-            if (welcomeInpuDomain != string.Empty)
+            if (accountDomainName != string.Empty)
             {
-                dcName = NetAPIHelpers.GetDCNameForDomain(welcomeInpuDomain, false);
+                dcName = NetAPIHelpers.GetDCNameForDomain(accountDomainName, false);
             }
         }
         catch (Exception) { }
 
         string accountDomain;
 
-        SecurityIdentifier sid = NetAPIHelpers.GetSIDByName(dcName, margin_0, out accountDomain);
+        SecurityIdentifier sid = NetAPIHelpers.GetSIDByName(dcName, userName, out accountDomain);
 
         cancel.ThrowIfCancelled();
 
         if (dcName != null)
         {
-            GetParticipants(welcomeInpuDomain, sid, securityGroups);
+            GetParticipants(accountDomainName, sid, securityGroups);
         }
 
         cancel.ThrowIfCancelled();
 
         string[] groupNames = ResolveGroupNames(securityGroups);
-        integrallog.OnLogGroupMembership(groupNames);
+        log.OnLogGroupMembership(groupNames);
 
         securityGroups.Add(new SecurityIdentifier(WellKnownSidType.AuthenticatedUserSid, null));
         securityGroups.Add(new SecurityIdentifier(WellKnownSidType.NetworkSid, null));
@@ -249,38 +249,38 @@ internal sealed class AccessScanner
     /// resource is logged and the next resource is still scanned; any other error ends the scan
     /// with one log entry.
     /// </summary>
-    public void Scan(string domainName_, bool combineInheritedDeny_, ResourceItem[] files_, ILogSink integrallog)
+    public void Scan(string accountName, bool skipInherited, ResourceItem[] resources, ILogSink log)
     {
         cancel.SetCancelled(false);
-        kol = 0;
+        nodeCount = 0;
         rootEntries = null;
 
         try
         {
-            string progress = string.Format("Starting - taking information", domainName_);
-            integrallog.OnUpdateProgress(progress);
+            string progress = string.Format("Starting - taking information", accountName);
+            log.OnUpdateProgress(progress);
 
-            SecurityIdentifier[] securityGroups = GetSecurityIds(domainName_, integrallog);
+            SecurityIdentifier[] securityGroups = GetSecurityIds(accountName, log);
 
             cancel.ThrowIfCancelled();
 
-            foreach (ResourceItem file in files_)
+            foreach (ResourceItem file in resources)
             {
-                integrallog.OnLogEPResource(file);
+                log.OnLogEPResource(file);
 
                 progress = string.Format(StringTable.ky(-1721526843), file.DomainName(), file.Label());
-                integrallog.OnUpdateProgress(progress);
+                log.OnUpdateProgress(progress);
 
                 cancel.ThrowIfCancelled();
 
                 try
                 {
-                    AccessNode security_descriptor = file.OpenRoot(cancel);
+                    AccessNode root = file.OpenRoot(cancel);
 
                     cancel.ThrowIfCancelled();
 
                     // The node OpenRoot returns is always the root of its resource.
-                    Open(security_descriptor, integrallog, securityGroups, combineInheritedDeny_, true);
+                    Open(root, log, securityGroups, skipInherited, true);
 
                     cancel.ThrowIfCancelled();
                 }
@@ -290,13 +290,13 @@ internal sealed class AccessScanner
                 }
                 catch (Exception ex)
                 {
-                    integrallog.OnLogError("for resource " + file.DomainName() + ": " + ex.Message);
+                    log.OnLogError("for resource " + file.DomainName() + ": " + ex.Message);
                 }
             }
         }
         catch (Exception ex)
         {
-            integrallog.OnLogError(ex.Message);
+            log.OnLogError(ex.Message);
         }
     }
 
