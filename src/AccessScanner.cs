@@ -268,7 +268,7 @@ internal sealed class AccessScanner
             {
                 log.OnLogEPResource(file);
 
-                progress = string.Format(StringTable.ky(-1721526843), file.DomainName(), file.Label());
+                progress = string.Format(StringTable.ky(-1721526843), file.GetPath(), file.Label());
                 log.OnUpdateProgress(progress);
 
                 cancel.ThrowIfCancelled();
@@ -290,7 +290,7 @@ internal sealed class AccessScanner
                 }
                 catch (Exception ex)
                 {
-                    log.OnLogError("for resource " + file.DomainName() + ": " + ex.Message);
+                    log.OnLogError("for resource " + file.GetPath() + ": " + ex.Message);
                 }
             }
         }

@@ -24,7 +24,7 @@ internal sealed partial class DirectoryProvider : ResourceItem
         guidResolver = new GuidResolver(domainNameSpl[0]);
     }
 
-    public override string DomainName()
+    public override string GetPath()
     {
         return domainName;
     }

@@ -13,7 +13,7 @@ internal sealed class FileSystemTarget : ResourceItem
         this.path = path;
     }
 
-    public override string DomainName()
+    public override string GetPath()
     {
         return path;
     }

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 sealed class LogWriter : ILogSink
 {
     string logPath;
-    string folderPath;
+    string accountName;
     ResourceItem[] resources;
     AccessScanner scanner;
     bool scopeOnly;
@@ -24,14 +24,14 @@ sealed class LogWriter : ILogSink
     bool firstResource;
     StreamWriter writer;
 
-    public LogWriter(string logPath, bool scopeOnly, string folderPath, ResourceItem[] resources)
+    public LogWriter(string logPath, bool scopeOnly, string accountName, ResourceItem[] resources)
     {
         resourceStarted = false;
         firstResource = true;
         alternate = false;
 
         this.logPath = logPath;
-        this.folderPath = folderPath;
+        this.accountName = accountName;
         this.resources = resources;
         scanner = new AccessScanner();
         progressForm = new ProgressForm();
@@ -46,7 +46,7 @@ sealed class LogWriter : ILogSink
     {
         try
         {
-            string header = ResourceStrings.GetTextLogEffectivePermsForMark() + String.Format(ResourceStrings.GetTextScopedFolder(), folderPath);
+            string header = ResourceStrings.GetTextLogEffectivePermsForMark() + String.Format(ResourceStrings.GetTextScopedFolder(), accountName);
             // Appends to an existing file at logPath when accumulating (scopeOnly false), and
             // overwrites it otherwise.
             writer = new StreamWriter(logPath, !scopeOnly, Encoding.UTF8);
@@ -55,7 +55,7 @@ sealed class LogWriter : ILogSink
                 Out.WriteLine(header);
                 // Calls back into the ILogSink methods below while it runs, and they all write
                 // through the open writer.
-                scanner.Scan(folderPath, scopeOnly, resources, this);
+                scanner.Scan(accountName, scopeOnly, resources, this);
 
                 Out.WriteLine(ResourceStrings.GetTextLogEORMark());
                 Out.WriteLine(ResourceStrings.GetTextLogEndMark());
@@ -103,9 +103,9 @@ sealed class LogWriter : ILogSink
         else if (!resourceStarted)
             output.WriteLine(ResourceStrings.GetTextLogEORMark());
         else
-            output.WriteLine(String.Format(ResourceStrings.GetTextLogEPNextResourceMark(), folderPath));
+            output.WriteLine(String.Format(ResourceStrings.GetTextLogEPNextResourceMark(), accountName));
 
-        string _line = String.Format(ResourceStrings.GetStrLogEPFormatResourceMark(), item.Label(), item.DomainName());
+        string _line = String.Format(ResourceStrings.GetStrLogEPFormatResourceMark(), item.Label(), item.GetPath());
         output.WriteLine(_line);
 
         resourceStarted = true;
@@ -177,7 +177,7 @@ sealed class LogWriter : ILogSink
         // Sorts the caller's array in place, so the caller sees the new order too.
         Array.Sort(groups);
 
-        string _line = String.Format(ResourceStrings.GetStrLogGroupMembershipFormatMark(), folderPath);
+        string _line = String.Format(ResourceStrings.GetStrLogGroupMembershipFormatMark(), accountName);
         int row = 1;
         foreach (string group in groups)
         {
@@ -185,7 +185,7 @@ sealed class LogWriter : ILogSink
             // Alternates the row style 1, 2, 1, … independently of the alternate field.
             row = (row == 1) ? 2 : 1;
         }
-        _line += String.Format(ResourceStrings.GetStrLogGroupMembershipFormatMarkEnd(), folderPath, scopeOnly ? ResourceStrings.GetTextLogTypeScopeMark() : ResourceStrings.GetTextLogTypeEffsMark());
+        _line += String.Format(ResourceStrings.GetStrLogGroupMembershipFormatMarkEnd(), accountName, scopeOnly ? ResourceStrings.GetTextLogTypeScopeMark() : ResourceStrings.GetTextLogTypeEffsMark());
 
         {
             StreamWriter output = Out;

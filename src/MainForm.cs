@@ -116,7 +116,7 @@ public sealed class MainForm : System.Windows.Forms.Form
             {
                 // An entry is a duplicate when both the path, compared case-insensitively, and the
                 // kind match, so the same path can be listed once per kind.
-                if (string.Compare(listView.Items[i].Text.ToLower(), selectObjectDlg.Target.DomainName().ToLower()) == 0 &&
+                if (string.Compare(listView.Items[i].Text.ToLower(), selectObjectDlg.Target.GetPath().ToLower()) == 0 &&
                     (ProviderKind)listView.Items[i].Tag == selectObjectDlg.Target.Kind())
                 {
                     MessageBox.Show(ResourceStrings.GetTextDuplicateTarget(), ResourceStrings.GetTextEffectivePermAnalyzer(), MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -124,7 +124,7 @@ public sealed class MainForm : System.Windows.Forms.Form
                 }
             }
             
-            ListViewItem item = new ListViewItem(selectObjectDlg.Target.DomainName());
+            ListViewItem item = new ListViewItem(selectObjectDlg.Target.GetPath());
             selectObjectDlg.Target.Label();
             item.Tag = selectObjectDlg.Target.Kind();
             item.SubItems.Add(selectObjectDlg.Target.Label());
@@ -365,7 +365,7 @@ public sealed class MainForm : System.Windows.Forms.Form
         SaveSettings();
     }
 
-    private void listView_SelectedIndexChanged(object sender, EventArgs e)
+    private void Edit_Clicked(object sender, EventArgs e)
     {
         if (listView.SelectedItems.Count > 0)
         {
@@ -387,7 +387,7 @@ public sealed class MainForm : System.Windows.Forms.Form
                             // Duplicate check compares case-insensitively and skips the item being
                             // edited, so saving an entry unchanged is not refused.
                             if (listView.Items[i] != selectedItem &&
-                                string.Compare(listView.Items[i].Text.ToLower(), selectObjectDlg.Target.DomainName().ToLower()) == 0 &&
+                                string.Compare(listView.Items[i].Text.ToLower(), selectObjectDlg.Target.GetPath().ToLower()) == 0 &&
                                 (ProviderKind)listView.Items[i].Tag == selectObjectDlg.Target.Kind())
                             {
                                 MessageBox.Show(ResourceStrings.GetTextDuplicateTarget(), ResourceStrings.GetTextEffectivePermAnalyzer(), MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -395,7 +395,7 @@ public sealed class MainForm : System.Windows.Forms.Form
                             }
                         }
                         selectedItem.Tag = selectObjectDlg.Target.Kind();
-                        selectedItem.SubItems[0].Text = selectObjectDlg.Target.DomainName();
+                        selectedItem.SubItems[0].Text = selectObjectDlg.Target.GetPath();
                         selectedItem.SubItems[1].Text = selectObjectDlg.Target.Label();
                     }
                 }
@@ -745,7 +745,7 @@ public sealed class MainForm : System.Windows.Forms.Form
         this.btnOpen.TabIndex = 7;
         this.btnOpen.Text = "Edit...";
         this.btnOpen.UseVisualStyleBackColor = true;
-        this.btnOpen.Click += new System.EventHandler(this.listView_SelectedIndexChanged);
+        this.btnOpen.Click += new System.EventHandler(this.Edit_Clicked);
         // 
         // btnAccumulate
         // 

@@ -4,7 +4,7 @@
 public abstract class ResourceItem
 {
     /// <summary> The path of the target as the user entered it </summary>
-    public abstract string DomainName();
+    public abstract string GetPath();
     /// <summary> The type name shown in the list and the report </summary>
     public abstract string Label();
     public abstract ProviderKind Kind();

@@ -93,7 +93,7 @@ public class AccessRuleTests
             this.root = root;
         }
 
-        public override string DomainName() { return path; }
+        public override string GetPath() { return path; }
         public override string Label() { return "Tree"; }
         public override ProviderKind Kind() { return ProviderKind.rtNull; }
         public override bool RequiresPrivilege() { return false; }
