@@ -50,16 +50,16 @@ internal sealed partial class DirectoryProvider : ResourceItem
         // GetChildren.
         string adsPath = "LDAP://" + BuildDistinguishedPath(this.domainName);
 
-        DirectoryEntry defaultNC = new DirectoryEntry();
-        defaultNC.Path = adsPath;
+        DirectoryEntry searchRoot = new DirectoryEntry();
+        searchRoot.Path = adsPath;
 
         DirectorySearcher search = new DirectorySearcher();
-        search.SearchRoot = defaultNC;
+        search.SearchRoot = searchRoot;
         search.SearchScope = SearchScope.Base;
 
         SearchResult res = search.FindOne();
         search.Dispose();
-        defaultNC.Dispose();
+        searchRoot.Dispose();
         if (res == null) return null;
 
         cancel.ThrowIfCancelled();
@@ -173,8 +173,8 @@ internal sealed partial class DirectoryProvider : ResourceItem
 
         public string GetNameForGuid(Guid guid)
         {
-            string resKey = (string)guidTable[guid.ToString()];
-            if (resKey != null) return resKey;
+            string displayName = (string)guidTable[guid.ToString()];
+            if (displayName != null) return displayName;
 
             // Unknown GUIDs are shown as "GUID:" plus the GUID instead of failing.
             return "GUID:" + guid.ToString();
@@ -186,11 +186,8 @@ internal sealed partial class DirectoryProvider : ResourceItem
         /// </summary>
         public static bool IsEmptyGuid(System.Guid extendRightGuid)
         {
-            Guid AllExtendedRights = new Guid("00000000-0000-0000-0000-000000000000");
-            bool res;
-            res = (extendRightGuid == AllExtendedRights);
-
-            return res;
+            Guid AllExtendedRights = Guid.Empty;
+            return extendRightGuid == AllExtendedRights;
         }
         #region private
         private string domainName;
@@ -249,7 +246,7 @@ internal sealed partial class DirectoryProvider : ResourceItem
             int i;
             if (res.Length < 3)
                 return prefix;
-            string infro = prefix;
+            string name = prefix;
             for (i = res.Length - 3; i >= 0; i--)
             {
                 string str = string.Empty;
@@ -258,9 +255,9 @@ internal sealed partial class DirectoryProvider : ResourceItem
                     str = res[i];
                 else
                     str = res[i].Substring(index + 1);
-                infro += "/" + str;
+                name += "/" + str;
             }
-            return infro;
+            return name;
         }
 
         public override AccessNode[] GetChildren(CancelToken cancel)
@@ -391,11 +388,11 @@ internal sealed partial class DirectoryProvider : ResourceItem
                 {
                     DirectoryAccessEntry deny = (DirectoryAccessEntry)other;
 
-                    ActiveDirectoryAccessRule zero = deny.GetRule();
+                    ActiveDirectoryAccessRule denyRule = deny.GetRule();
 
-                    if (zero.ActiveDirectoryRights != 0)
+                    if (denyRule.ActiveDirectoryRights != 0)
                     {
-                        ActiveDirectoryRights bits = ace.ActiveDirectoryRights & ~zero.ActiveDirectoryRights;
+                        ActiveDirectoryRights bits = ace.ActiveDirectoryRights & ~denyRule.ActiveDirectoryRights;
 
                         // The rule is rebuilt only when bits actually changed; the rule object is
                         // never modified in place.
@@ -413,11 +410,11 @@ internal sealed partial class DirectoryProvider : ResourceItem
             {
                 Trace.Assert(other.GetType() == typeof(DirectoryAccessEntry));
 
-                ActiveDirectoryAccessRule zero = ((DirectoryAccessEntry)other).GetRule();
+                ActiveDirectoryAccessRule otherRule = ((DirectoryAccessEntry)other).GetRule();
 
-                if (zero.AccessControlType == ace.AccessControlType)
+                if (otherRule.AccessControlType == ace.AccessControlType)
                 {
-                    ActiveDirectoryRights bits = ace.ActiveDirectoryRights | zero.ActiveDirectoryRights;
+                    ActiveDirectoryRights bits = ace.ActiveDirectoryRights | otherRule.ActiveDirectoryRights;
 
                     if (bits != ace.ActiveDirectoryRights)
                         Rebuild(bits);
@@ -561,9 +558,9 @@ internal sealed partial class DirectoryProvider : ResourceItem
             // The default naming context is read once and reused by later searches.
             if (rootNC == null)
             {
-                DirectoryEntry defaultNC = new DirectoryEntry("LDAP://" + domainName + "/RootDSE");
-                rootNC = new DirectoryEntry("LDAP://" + defaultNC.Properties["defaultnamingcontext"].Value);
-                defaultNC.Dispose();
+                DirectoryEntry rootDse = new DirectoryEntry("LDAP://" + domainName + "/RootDSE");
+                rootNC = new DirectoryEntry("LDAP://" + rootDse.Properties["defaultnamingcontext"].Value);
+                rootDse.Dispose();
             }
             DirectorySearcher search = new DirectorySearcher();
             search.SearchRoot = rootNC;

@@ -165,11 +165,11 @@ internal sealed class FileSystemTarget : ResourceItem
             {
                 Trace.Assert(other.GetType() == typeof(FileSystemAccessEntry));
 
-                FileSystemAccessRule zero = ((FileSystemAccessEntry)other).GetRule();
+                FileSystemAccessRule otherRule = ((FileSystemAccessEntry)other).GetRule();
 
-                if (zero.AccessControlType == rule.AccessControlType)
+                if (otherRule.AccessControlType == rule.AccessControlType)
                 {
-                    FileSystemRights bits = rule.FileSystemRights | zero.FileSystemRights;
+                    FileSystemRights bits = rule.FileSystemRights | otherRule.FileSystemRights;
 
                     if (bits != rule.FileSystemRights)
                         Rebuild(bits);
