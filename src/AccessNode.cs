@@ -53,7 +53,7 @@ public abstract class AccessNode
             }
         return ret;
     }
-    protected abstract bool IsMemberOf(SecurityIdentifier sidFromACE, SecurityIdentifier research);
+    protected abstract bool IsMemberOf(SecurityIdentifier sidFromACE, SecurityIdentifier searchedSid);
 
     #region export
     /// <summary>

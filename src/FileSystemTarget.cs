@@ -78,7 +78,7 @@ internal sealed class FileSystemTarget : ResourceItem
         /// Membership is not expanded here; callers pass the group SIDs already, so only direct SID
         /// matches count.
         /// </summary>
-        protected override bool IsMemberOf(SecurityIdentifier sidFromACE, SecurityIdentifier research)
+        protected override bool IsMemberOf(SecurityIdentifier sidFromACE, SecurityIdentifier searchedSid)
         {
             return false;
         }

@@ -19,7 +19,7 @@ public sealed class MainForm : System.Windows.Forms.Form
 
     private System.ComponentModel.IContainer components;
     private System.Windows.Forms.Label label1;
-    private System.Windows.Forms.TextBox txtReportTitle;
+    private System.Windows.Forms.TextBox txtAccountName;
     private System.Windows.Forms.Label label2;
     private System.Windows.Forms.ListView listView;
     private System.Windows.Forms.Label lblObjects;
@@ -87,7 +87,7 @@ public sealed class MainForm : System.Windows.Forms.Form
 
             // The second argument is true when accumulation is unchecked, so an unchecked box
             // starts a fresh report.
-            LogWriter report = new LogWriter(saveFileDialog.FileName, !this.btnAccumulate.Checked, txtReportTitle.Text, objects);
+            LogWriter report = new LogWriter(saveFileDialog.FileName, !this.btnAccumulate.Checked, txtAccountName.Text, objects);
             // Report is written on a separate thread, started by ShowProgress once its modal dialog
             // is shown.
             DialogResult rc = (DialogResult)report.ShowProgress();
@@ -99,7 +99,7 @@ public sealed class MainForm : System.Windows.Forms.Form
                 MessageBox.Show(ResourceStrings.GetTextReportCancelled(), ResourceStrings.GetTextEffectivePermAnalyzer(), MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
             }
-            String message = String.Format(ResourceStrings.GetTextReportFinished(), txtReportTitle.Text);
+            String message = String.Format(ResourceStrings.GetTextReportFinished(), txtAccountName.Text);
             MessageBox.Show(message, ResourceStrings.GetTextEffectivePermAnalyzer(), MessageBoxButtons.OK, MessageBoxIcon.Information);
             // Opens the finished report with the handler registered for its file type.
             Process.Start(saveFileDialog.FileName);
@@ -200,7 +200,7 @@ public sealed class MainForm : System.Windows.Forms.Form
         {
             using (RegistryKey key = Registry.CurrentUser.OpenSubKey(RegistryFolder))
             {
-                txtReportTitle.Text = key.GetValue(UserTitleValue).ToString();
+                txtAccountName.Text = key.GetValue(UserTitleValue).ToString();
                 data = key.GetValue(SearchedObjectsValue).ToString();
             }
             if (data.Length != 0)
@@ -248,7 +248,7 @@ public sealed class MainForm : System.Windows.Forms.Form
 
         // With no stored name, the default is the current logon, for example "DOMAIN\jsmith", or
         // "jsmith" alone when USERDOMAIN is empty.
-        if (txtReportTitle.Text.Length == 0)
+        if (txtAccountName.Text.Length == 0)
         {
             string userDomain = Environment.GetEnvironmentVariable("USERDOMAIN");
             if (userDomain.Length != 0)
@@ -258,7 +258,7 @@ public sealed class MainForm : System.Windows.Forms.Form
             if (userName.Length == 0)
                 userName = "[anonymous]";
 
-            txtReportTitle.Text = userDomain + userName;
+            txtAccountName.Text = userDomain + userName;
         }
     }
 
@@ -269,7 +269,7 @@ public sealed class MainForm : System.Windows.Forms.Form
             // CreateSubKey creates any missing level of the key path, where OpenSubKey would
             // return null, and opens the key for writing.
             RegistryKey key = Registry.CurrentUser.CreateSubKey(RegistryFolder);
-            key.SetValue(UserTitleValue, txtReportTitle.Text);
+            key.SetValue(UserTitleValue, txtAccountName.Text);
             string data = string.Empty;
             for (int i = 0; i < listView.Items.Count; i++)
             {
@@ -449,7 +449,7 @@ public sealed class MainForm : System.Windows.Forms.Form
     {
         System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainForm));
         this.label1 = new System.Windows.Forms.Label();
-        this.txtReportTitle = new System.Windows.Forms.TextBox();
+        this.txtAccountName = new System.Windows.Forms.TextBox();
         this.label2 = new System.Windows.Forms.Label();
         this.listView = new System.Windows.Forms.ListView();
         this.hObject = new System.Windows.Forms.ColumnHeader();
@@ -492,14 +492,14 @@ public sealed class MainForm : System.Windows.Forms.Form
         this.label1.TabIndex = 0;
         this.label1.Text = "Effective Permission Report";
         // 
-        // txtReportTitle
+        // txtAccountName
         // 
-        this.txtReportTitle.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+        this.txtAccountName.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
                     | System.Windows.Forms.AnchorStyles.Right)));
-        this.txtReportTitle.Location = new System.Drawing.Point(12, 125);
-        this.txtReportTitle.Name = "txtReportTitle";
-        this.txtReportTitle.Size = new System.Drawing.Size(494, 20);
-        this.txtReportTitle.TabIndex = 2;
+        this.txtAccountName.Location = new System.Drawing.Point(12, 125);
+        this.txtAccountName.Name = "txtAccountName";
+        this.txtAccountName.Size = new System.Drawing.Size(494, 20);
+        this.txtAccountName.TabIndex = 2;
         // 
         // label2
         // 
@@ -785,7 +785,7 @@ public sealed class MainForm : System.Windows.Forms.Form
         this.Controls.Add(this.lblObjects);
         this.Controls.Add(this.listView);
         this.Controls.Add(this.label2);
-        this.Controls.Add(this.txtReportTitle);
+        this.Controls.Add(this.txtAccountName);
         this.Controls.Add(this.label1);
         this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
         this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));

@@ -66,7 +66,7 @@ public class AccessRuleTests
         public override AccessNode[] GetChildren(CancelToken cancel) { return Children; }
         public override bool IsContainer() { return true; }
         public override List<AccessEntry> GetAccessEntries(CancelToken cancel, AccountNameResolver resolver) { return Entries; }
-        protected override bool IsMemberOf(SecurityIdentifier sidFromACE, SecurityIdentifier research) { return false; }
+        protected override bool IsMemberOf(SecurityIdentifier sidFromACE, SecurityIdentifier searchedSid) { return false; }
     }
 
     [Fact]

@@ -97,7 +97,7 @@ public class MainFormTests : IDisposable
     {
         Store(@"CORP\jsmith", "1~/data/a^0023b#2~corp.example.com/Sales");
         Open();
-        Assert.Equal(@"CORP\jsmith", Get<TextBox>("txtReportTitle").Text);
+        Assert.Equal(@"CORP\jsmith", Get<TextBox>("txtAccountName").Text);
         Assert.Equal(new[] { "/data/a#b|1|Folder", "corp.example.com/Sales|2|" + DirectoryLabel }, Items());
     }
 
@@ -106,7 +106,7 @@ public class MainFormTests : IDisposable
     {
         Store(null, null);
         Open();
-        Assert.Equal(Environment.GetEnvironmentVariable("USERDOMAIN") + @"\" + Environment.UserName, Get<TextBox>("txtReportTitle").Text);
+        Assert.Equal(Environment.GetEnvironmentVariable("USERDOMAIN") + @"\" + Environment.UserName, Get<TextBox>("txtAccountName").Text);
         Assert.Empty(Items());
     }
 
@@ -115,7 +115,7 @@ public class MainFormTests : IDisposable
     {
         Store(null, null);
         Open();
-        Get<TextBox>("txtReportTitle").Text = "Everyone";
+        Get<TextBox>("txtAccountName").Text = "Everyone";
         Click("btnAdd", Pick(ProviderKind.rtFS, "/data/a#b~c^d"));
         Click("btnAdd", Pick(ProviderKind.rtAD, "corp.example.com/x~y"));
         string[] expected = { "/data/a#b~c^d|1|Folder", "corp.example.com/x~y|2|" + DirectoryLabel };
@@ -123,7 +123,7 @@ public class MainFormTests : IDisposable
 
         form.Close();
         Open();
-        Assert.Equal("Everyone", Get<TextBox>("txtReportTitle").Text);
+        Assert.Equal("Everyone", Get<TextBox>("txtAccountName").Text);
         Assert.Equal(expected, Items());
     }
 
