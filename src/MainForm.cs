@@ -125,7 +125,6 @@ public sealed class MainForm : System.Windows.Forms.Form
             }
             
             ListViewItem item = new ListViewItem(selectObjectDlg.Target.GetPath());
-            selectObjectDlg.Target.Label();
             item.Tag = selectObjectDlg.Target.Kind();
             item.SubItems.Add(selectObjectDlg.Target.Label());
             listView.Items.Add(item);
@@ -377,7 +376,6 @@ public sealed class MainForm : System.Windows.Forms.Form
                 DialogResult dialogResult = selectObjectDlg.ShowDialog();
                 if (dialogResult == DialogResult.OK)
                 {
-                    selectObjectDlg.Target.Label();
                     // Type column is present only on items added by this form, so the text is
                     // rewritten only when both subitems exist.
                     if (selectedItem.SubItems.Count > 1)
